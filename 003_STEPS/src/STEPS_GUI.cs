@@ -226,16 +226,16 @@ namespace STEPS
 				var eMode = cMove.GetMode();
 				switch( eMode )
 				{
-					case CameraMove.eCameraModes.eFreeMode:
+					case CameraMove.eCameraModes.CM_FREE:
 						mMenu1[0].m_cBackgroundColor = Color.green;
 					break;
-					case CameraMove.eCameraModes.eOrbitMode:
+					case CameraMove.eCameraModes.CM_ORBIT:
 						mMenu1[1].m_cBackgroundColor = Color.green;
 					// The Navigation list has only two entries, so index 2 here has no matching
 					// entry; Walking mode can only be shown or chosen if a third entry is added to
 					// the array above.
 					break;
-					case CameraMove.eCameraModes.eWalkingMode:
+					case CameraMove.eCameraModes.CM_WALKING:
 						mMenu1[2].m_cBackgroundColor = Color.green;
 					break;
 				}
@@ -243,13 +243,13 @@ namespace STEPS
 				switch( iChoice1 )
 				{
 					case 0:
-						cMove.SetMode( CameraMove.eCameraModes.eFreeMode );
+						cMove.SetMode( CameraMove.eCameraModes.CM_FREE );
 					break;
 					case 1:
-						cMove.SetMode( CameraMove.eCameraModes.eOrbitMode );
+						cMove.SetMode( CameraMove.eCameraModes.CM_ORBIT );
 					break;
 					case 2:
-						cMove.SetMode( CameraMove.eCameraModes.eWalkingMode );
+						cMove.SetMode( CameraMove.eCameraModes.CM_WALKING );
 					break;
 				}
 			}
@@ -505,18 +505,18 @@ namespace STEPS
 			var eMode = cMove.GetMode();
 			switch( eMode )
 			{
-			case CameraMove.eCameraModes.eFreeMode:
+			case CameraMove.eCameraModes.CM_FREE:
 				strText += "(Free Mode)</b>\n";
 				strText += "Use the arrow keys to go forward/backwards/left/right.\n";
 				strText += "Move the mouse while keeping the left button pressed to look around.\n";
 				strText += "Use the mouse wheel to zoom in/out.\n";
 				break;
-			case CameraMove.eCameraModes.eOrbitMode:
+			case CameraMove.eCameraModes.CM_ORBIT:
 				strText += "(Orbit Mode)</b>\n";
 				strText += "Move the mouse while keeping the left button pressed to rotate the model.\n";
 				strText += "Use the mouse wheel to zoom in/out.\n";
 				break;
-			case CameraMove.eCameraModes.eWalkingMode:
+			case CameraMove.eCameraModes.CM_WALKING:
 				strText += "(Walking Mode)</b>\n";
 				break;
 			}
