@@ -348,7 +348,12 @@ namespace UnityStandIn
 		internal static string Field(string strKind, string strLabel, string strValue, string strText, string strArea)
 		{
 			GuiAction action = Draw(strKind, strLabel, strText, strValue ?? "", strArea);
-			return action == null ? strValue : action.Value;
+			if (action == null)
+			{
+				return strValue;
+			}
+			Pass[Pass.Count - 1].Value = action.Value;
+			return action.Value;
 		}
 
 		// A toggle or foldout: a click flips it, a set gives it true or false.
@@ -359,7 +364,9 @@ namespace UnityStandIn
 			{
 				return bValue;
 			}
-			return action.Click ? !bValue : (action.Value == "on" || bool.Parse(action.Value == "off" ? "false" : action.Value));
+			bool bNew = action.Click ? !bValue : (action.Value == "on" || bool.Parse(action.Value == "off" ? "false" : action.Value));
+			Pass[Pass.Count - 1].Value = bNew ? "on" : "off";
+			return bNew;
 		}
 
 		internal static void Label(string strKind, string strText)

@@ -30,7 +30,7 @@ namespace STEPS.Tests
 			b.I(3).F(0, 0, 0, 0, 0, 1, 0, 0).F(1, 0, 0, 0, 0, 1, 1, 0).F(0, 1, 0, 0, 0, 1, 0, 1).I(1, 0, 1, 2);
 		}
 
-		static byte[] Model(uint uiVersion, bool bMeshCount)
+		internal static byte[] Model(uint uiVersion, bool bMeshCount)
 		{
 			byte[] arrPng = new Texture2D(2, 3).EncodeToPNG();
 			Bin b = new Bin("STGF", uiVersion).I(1, 5).S("tex").I(arrPng.Length).Raw(arrPng);
@@ -121,7 +121,7 @@ namespace STEPS.Tests
 			File.WriteAllBytes(Path.Combine(session.Data, "Resources", "Tracking Events", strName + ".bytes"), arrBytes);
 		}
 
-		static byte[] Empty(uint uiVersion, params (int, string, Color)[] arrTypes)
+		internal static byte[] Empty(uint uiVersion, params (int, string, Color)[] arrTypes)
 		{
 			return Bin.Ste(uiVersion, 2, b => b.I(1, 7, 0, 0, 0).I(1, 3, 1, 7, 0).I(2, 7, 0, 0, 0, 7, 0, 0, 0), arrTypes);
 		}
