@@ -324,6 +324,7 @@ namespace StepsHost
 
 		void Print()
 		{
+			m_Out.WriteLine("Play mode: " + (Player.Playing ? "on" : "off") + (Application.LoadedLevel < 0 ? "" : ", level " + Application.LoadedLevel + " loaded"));
 			m_Out.WriteLine("Scene:");
 			foreach (GameObject go in Scene.GameObjects.Where(g => g.transform.parent == null).ToList())
 			{

@@ -170,7 +170,7 @@ namespace UnityEngine
 
 		public static string TextArea(string text, GUIStyle style, params GUILayoutOption[] options)
 		{
-			return Gui.Field("textarea", null, text, text, Gui.Options(options));
+			return Gui.Field("textarea", null, text, null, Gui.Options(options));
 		}
 
 		public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options)
@@ -239,7 +239,7 @@ namespace UnityStandIn
 		public override string ToString()
 		{
 			string str = Kind + (Text == null ? "" : " \"" + Text + "\"") + (Label == null || Label == Text ? "" : " [" + Label + "]");
-			str += (Value == null ? "" : " = " + Value) + (Area == null ? "" : " " + Area);
+			str += (Value == null ? "" : " = " + Value.Replace("\n", "\\n")) + (Area == null ? "" : " " + Area);
 			Color w = Color.white;
 			if (Background.r != w.r || Background.g != w.g || Background.b != w.b || Background.a != w.a)
 			{
@@ -275,7 +275,6 @@ namespace UnityStandIn
 		{
 			Pass = new List<GuiControl>();
 			RowLabel = null;
-			GUIUtility.hotControl = 0;
 			foreach (GuiAction action in Pending)
 			{
 				action.m_iSeen = 0;
@@ -339,7 +338,6 @@ namespace UnityStandIn
 				{
 					Event.current.type = EventType.Used;
 				}
-				GUIUtility.hotControl = Pass.Count;
 			}
 			return taken;
 		}

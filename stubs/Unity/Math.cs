@@ -85,6 +85,12 @@ namespace UnityEngine
 			return new Vector3(a.x * d, a.y * d, a.z * d);
 		}
 
+		// Two decimals, and no "-0".
+		static double Round(float f)
+		{
+			return Math.Round(f, 2) + 0.0;
+		}
+
 		// Unity's implicit conversions: w is 0 one way and dropped the other.
 		public static implicit operator Vector4(Vector3 v)
 		{
@@ -98,7 +104,7 @@ namespace UnityEngine
 
 		public override string ToString()
 		{
-			return string.Format(CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##}, {2:0.##})", x + 0f, y + 0f, z + 0f);
+			return string.Format(CultureInfo.InvariantCulture, "({0}, {1}, {2})", Round(x), Round(y), Round(z));
 		}
 	}
 
@@ -183,7 +189,7 @@ namespace UnityEngine
 				float m11 = 1 - 2 * (x * x + z * z);
 				float m00 = 1 - 2 * (y * y + z * z);
 				float m20 = 2 * (x * z - w * y);
-				float ex = (float)Math.Asin(Math.Clamp(-m12, -1, 1));
+				float ex = (float)Math.Atan2(-m12, Math.Sqrt(m10 * m10 + m11 * m11));
 				float ey, ez;
 				if (Math.Abs(m12) < 0.9999f)
 				{
