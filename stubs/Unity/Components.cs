@@ -52,8 +52,8 @@ namespace UnityEngine
 
 	public enum RigidbodyConstraints
 	{
-		None = 0,
-		FreezeRotation = 112,
+		None,
+		FreezeRotation,
 	}
 
 	public class Rigidbody : Component

@@ -49,7 +49,6 @@ namespace UnityEditor
 		public static readonly List<EditorWindow> Open = new List<EditorWindow>();
 
 		public Vector2 minSize;
-		public string titleContent;
 
 		public static EditorWindow GetWindow(Type t, bool utility, string title)
 		{
@@ -59,7 +58,6 @@ namespace UnityEditor
 				window = (EditorWindow)Activator.CreateInstance(t);
 				Open.Add(window);
 			}
-			window.titleContent = title;
 			return window;
 		}
 	}

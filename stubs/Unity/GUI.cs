@@ -10,9 +10,9 @@ namespace UnityEngine
 {
 	public enum EventType
 	{
-		mouseDown = 0,
-		Repaint = 7,
-		Used = 12,
+		mouseDown,
+		Repaint,
+		Used,
 	}
 
 	public class Event
