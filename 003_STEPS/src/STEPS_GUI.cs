@@ -219,6 +219,7 @@ namespace STEPS
 				{
 					new MenuEntry( "Free" ),
 					new MenuEntry( "Orbit" ),
+					new MenuEntry( "Walking" ),
 				};
 
 				var cCamera = Camera.main;
@@ -231,9 +232,6 @@ namespace STEPS
 					break;
 					case CameraMove.eCameraModes.CM_ORBIT:
 						mMenu1[1].m_cBackgroundColor = Color.green;
-					// The Navigation list has only two entries, so index 2 here has no matching
-					// entry; Walking mode can only be shown or chosen if a third entry is added to
-					// the array above.
 					break;
 					case CameraMove.eCameraModes.CM_WALKING:
 						mMenu1[2].m_cBackgroundColor = Color.green;

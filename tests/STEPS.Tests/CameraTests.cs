@@ -68,19 +68,22 @@ namespace STEPS.Tests
 		}
 
 		[Fact]
-		public void Walking_AddsABodyThatJumpsAndOtherModesRemoveIt()
+		public void Walking_ChosenFromTheMenuAddsABodyThatJumpsAndFreeRemovesIt()
 		{
 			using Session session = new Session();
 			Transform camera = Start(session);
-			CameraMove move = camera.GetComponent<CameraMove>();
-			move.SetMode(CameraMove.eCameraModes.CM_WALKING);
+			PlayerTests.Open(session, "Navigation");
+			session.Run("click Walking", "frames 2");
+			Assert.EndsWith(PlayerTests.Green, PlayerTests.Control(session, "button \"Walking\""));
 			Assert.Equal(RigidbodyConstraints.FreezeRotation, camera.GetComponent<Rigidbody>().constraints);
 			Assert.NotNull(camera.GetComponent<BoxCollider>());
-			session.Run("key Space down", "axis Vertical 1", "frames 1");
+			session.Run("key Space down", "axis Vertical 1", "frames 1", "key Space up", "axis Vertical 0");
 			Assert.Equal(new Vector3(0, 6, 0), camera.GetComponent<Rigidbody>().velocity);
 			Assert.Equal(-98.8f, camera.position.z, 3);
 
-			move.SetMode(CameraMove.eCameraModes.CM_FREE);
+			session.Run("click Help", "frames 2");
+			Assert.Contains("(Walking Mode)", PlayerTests.Control(session, "textarea"));
+			session.Run("click Close", "frames 1", "click Free", "frames 2");
 			Assert.Null(camera.GetComponent<Rigidbody>());
 			Assert.Null(camera.GetComponent<BoxCollider>());
 		}

@@ -7,7 +7,7 @@ namespace STEPS.Tests
 	// The player's menu, control panel and camera navigation, worked with the mouse and keys.
 	public class PlayerTests
 	{
-		const string Green = "bg RGBA(0, 1, 0, 1)";
+		internal const string Green = "bg RGBA(0, 1, 0, 1)";
 		const string Yellow = "bg RGBA(1, 0.922, 0.016, 1)";
 
 		static STEPS_Scene Start(Session session)
@@ -18,7 +18,7 @@ namespace STEPS.Tests
 		}
 
 		// The line that print shows for the control whose text starts so.
-		static string Control(Session session, string strStart)
+		internal static string Control(Session session, string strStart)
 		{
 			string strPrinted = session.Run("print");
 			int iAt = strPrinted.IndexOf("\n  " + strStart);
@@ -26,7 +26,7 @@ namespace STEPS.Tests
 		}
 
 		// The right button shows the menu, and then a submenu picked from it.
-		static void Open(Session session, string strMenu)
+		internal static void Open(Session session, string strMenu)
 		{
 			session.Run("mouse 1 down", "frames 1", "mouse 1 up", "click " + strMenu, "frames 2");
 		}
