@@ -188,12 +188,10 @@ namespace StepsHost
 				}
 				if (strState == "down")
 				{
-					Input.ButtonsHeld.Add(iButton);
 					Input.ButtonsDown.Add(iButton);
 				}
 				else if (strState == "up")
 				{
-					Input.ButtonsHeld.Remove(iButton);
 					Input.ButtonsUp.Add(iButton);
 				}
 			});

@@ -315,7 +315,6 @@ namespace UnityEngine
 		public static readonly Dictionary<string, float> Axes = new Dictionary<string, float>();
 		public static readonly HashSet<KeyCode> KeysHeld = new HashSet<KeyCode>();
 		public static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>();
-		public static readonly HashSet<int> ButtonsHeld = new HashSet<int>();
 		public static readonly HashSet<int> ButtonsDown = new HashSet<int>();
 		public static readonly HashSet<int> ButtonsUp = new HashSet<int>();
 

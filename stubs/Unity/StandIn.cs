@@ -28,7 +28,6 @@ namespace UnityStandIn
 			Input.Axes.Clear();
 			Input.KeysHeld.Clear();
 			Input.KeysDown.Clear();
-			Input.ButtonsHeld.Clear();
 			Input.ButtonsDown.Clear();
 			Input.ButtonsUp.Clear();
 			Input.mousePosition = Vector3.zero;

@@ -9,8 +9,7 @@ namespace STEPS.Tests
 	{
 		static Transform Start(Session session)
 		{
-			session.NewProject();
-			session.Run("play", "frames 1");
+			PlayerTests.Start(session);
 			return Camera.main.transform;
 		}
 

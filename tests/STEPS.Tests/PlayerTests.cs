@@ -10,7 +10,7 @@ namespace STEPS.Tests
 		internal const string Green = "bg RGBA(0, 1, 0, 1)";
 		const string Yellow = "bg RGBA(1, 0.922, 0.016, 1)";
 
-		static STEPS_Scene Start(Session session)
+		internal static STEPS_Scene Start(Session session)
 		{
 			STEPS_Scene scene = session.NewProject();
 			session.Run("play", "frames 1");
