@@ -87,10 +87,10 @@ namespace STEPS_Inspector
             Dictionary<int, STEPS_Viewpoint> dicIDToViewpoint = new Dictionary<int, STEPS_Viewpoint>();
 
             // Open the file
-            Stream streamSTG = File.Open(strFile, FileMode.Open);
+            using Stream streamSTG = File.Open(strFile, FileMode.Open);
             // Strings are read as a 32-bit count followed by that many UTF-16 characters, so
             // Encoding.Unicode is required here.
-            BinaryReader brSTG = new BinaryReader(streamSTG, Encoding.Unicode);
+            using BinaryReader brSTG = new BinaryReader(streamSTG, Encoding.Unicode);
 
             // Four first bytes should be "STGF"
             byte[] first4bytes = brSTG.ReadBytes(4);
@@ -245,11 +245,11 @@ namespace STEPS_Inspector
                     for (int k = 0; k < vertexCount; k++)
                     {
                         // The item origin is added before the axis swap, so vertices end up in
-                        // world space with Y and Z exchanged. Normals are stored as read and are
-                        // not swapped. Each vertex record is a position, a normal and a UV read in
-                        // this order, and the order must match the file.
+                        // world space with Y and Z exchanged. Normals take the same swap, so they
+                        // stay true to the faces. Each vertex record is a position, a normal and a
+                        // UV read in this order, and the order must match the file.
                         vertices[k] = m_yToz * (origin + ReadVector3(brSTG));
-                        normals[k] = ReadVector3(brSTG);
+                        normals[k] = m_yToz * ReadVector3(brSTG);
                         UVs[k] = ReadVector2(brSTG);
                     }
 
@@ -536,9 +536,8 @@ namespace STEPS_Inspector
             STEPS_Import element = (STEPS_Import)target;
             STEPS_Scene scene = element.m_Scene;
 
-            GUIStyle styleFoldout = EditorStyles.foldout;
-            // This changes the shared EditorStyles.foldout, so every foldout in the editor turns
-            // bold.
+            // A copy of EditorStyles.foldout, so that only this inspector's foldouts turn bold.
+            GUIStyle styleFoldout = new GUIStyle(EditorStyles.foldout);
             styleFoldout.fontStyle = FontStyle.Bold;
  
 			#region 3D Model
@@ -973,7 +972,7 @@ namespace STEPS_Inspector
 
 				if (GUILayout.Button(strLabel))
 				{
-					string strFile = EditorUtility.OpenFilePanel("Select the Company Logo File", "", "*.bmp;*.jpg;*.png;*.tiff");
+					string strFile = EditorUtility.OpenFilePanel("Select the Company Logo File", "", "*.jpg;*.png");
 
 					if (strFile.Length != 0)
 					{
@@ -983,15 +982,17 @@ namespace STEPS_Inspector
 						// Create texture from buffer
 						imgLogo = new Texture2D(1, 1);
 						// The logo is decoded from the chosen file and stored as a Texture2D asset
-						// at the path that is loaded above.
-						imgLogo.LoadImage(buffer);
-                        imgLogo.name = "Logo";
+						// at the path that is loaded above; a file that does not decode is not stored.
+						if (imgLogo.LoadImage(buffer))
+						{
+							imgLogo.name = "Logo";
 
-                        // Get buffer from texture
-                        buffer = imgLogo.EncodeToJPG();
-						
-						// Save asset
-						AssetDatabase.CreateAsset(imgLogo, "Assets/Resources/Logo.asset");
+							// Get buffer from texture
+							buffer = imgLogo.EncodeToJPG();
+
+							// Save asset
+							AssetDatabase.CreateAsset(imgLogo, "Assets/Resources/Logo.asset");
+						}
 					}
 				}
 				

@@ -56,6 +56,18 @@ namespace UnityEngine
 		public bool richText;
 		public bool wordWrap;
 
+		public GUIStyle()
+		{
+		}
+
+		// A copy of another style's settings.
+		public GUIStyle(GUIStyle other)
+		{
+			fontStyle = other.fontStyle;
+			richText = other.richText;
+			wordWrap = other.wordWrap;
+		}
+
 		// About 7 pixels a character and a margin, one line high.
 		public Vector2 CalcSize(GUIContent content)
 		{

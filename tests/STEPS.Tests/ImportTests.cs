@@ -68,6 +68,7 @@ namespace STEPS.Tests
 			Assert.Equal(new Vector3(1, 3, 2), mesh.vertices[0]);
 			Assert.Equal(new Vector3(2, 3, 2), mesh.vertices[1]);
 			Assert.Equal(new Vector3(1, 3, 3), mesh.vertices[2]);
+			Assert.Equal(new Vector3(0, 1, 0), mesh.normals[0]);
 			Assert.Equal(new[] { 0, 1, 2, 2, 1, 0 }, mesh.triangles);
 			Material material = GameObject.Find("A Mesh #1").GetComponent<Renderer>().material;
 			Assert.Equal("Transparent/Specular", material.shader.name);
