@@ -383,7 +383,7 @@ namespace STEPS
 					Vector3 currentPosition = gameObject.transform.position;
 					Quaternion currentRotation = gameObject.transform.rotation;
 					gameObject.transform.position = new Vector3 (0, 0, 0);
-					gameObject.transform.rotation = new Quaternion ();
+					gameObject.transform.rotation = Quaternion.identity;
 					// The child is built while the parent sits at the origin with identity
 					// rotation, so its local placement (such as the box's 0.8 height offset) ends
 					// up relative to the parent; the parent's pose is then restored.
@@ -393,6 +393,8 @@ namespace STEPS
 					gameObject.transform.rotation = currentRotation;
 					_object.SetSubGameObject (childObject);
 				}
+				// The new figures' animations follow the current pause state.
+				SetPaused (m_bPaused);
 			}
 		}
 
