@@ -309,7 +309,7 @@ namespace STEPS
 				Vector3 translate_delta = worldStart - worldEnd;
 
 				target.position = vPosition;
-				target.Translate(translate_delta);
+				target.Translate(translate_delta, Space.World);
 			}
 
 			DoZoom_Orbit();

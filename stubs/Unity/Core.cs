@@ -106,6 +106,12 @@ namespace UnityEngine
 	{
 	}
 
+	public enum Space
+	{
+		World,
+		Self
+	}
+
 	public enum PrimitiveType
 	{
 		Cube,
@@ -353,7 +359,12 @@ namespace UnityEngine
 		// In the object's own axes, as Unity's default Space.Self.
 		public void Translate(Vector3 translation)
 		{
-			position = position + rotation * translation;
+			Translate(translation, Space.Self);
+		}
+
+		public void Translate(Vector3 translation, Space relativeTo)
+		{
+			position = position + (relativeTo == Space.World ? translation : rotation * translation);
 		}
 
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
