@@ -18,8 +18,8 @@ namespace STEPS
 		public static string ReadString(BinaryReader br)
 		{
 			int iLength = br.ReadInt32();
-			char [] ByteArray = br.ReadChars(iLength);
-			return new String(ByteArray);
+			char [] chars = br.ReadChars(iLength);
+			return new String(chars);
 		}
 	}
 
