@@ -274,8 +274,8 @@ namespace STEPS
 
 			if (bRotating && target)
 			{
-				x += (float)(Input.GetAxis("Mouse X") * xSpeed * 0.02f);
-				y -= (float)(Input.GetAxis("Mouse Y") * ySpeed * 0.02f);
+				x += Input.GetAxis("Mouse X") * xSpeed * 0.02f;
+				y -= Input.GetAxis("Mouse Y") * ySpeed * 0.02f;
 				// This wraps once by 360 and then clamps pitch to yMinLimit..yMaxLimit, which
 				// default to -10..50 degrees.
 				y = ClampAngle(y, yMinLimit, yMaxLimit);

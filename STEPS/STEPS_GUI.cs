@@ -451,7 +451,7 @@ namespace STEPS
 			GUI.color = Color.white;
 			// The slider is bounded by the scene's start and end frames; dragging it seeks by
 			// writing the frame back each GUI event.
-			m_Scene.SetCurrentTimeFrame( (double)GUILayout.HorizontalSlider((float)m_Scene.GetCurrentTimeFrame(), (float)m_Scene.GetStartFrame(), (float)m_Scene.GetEndFrame()) );
+			m_Scene.SetCurrentTimeFrame( GUILayout.HorizontalSlider((float)m_Scene.GetCurrentTimeFrame(), m_Scene.GetStartFrame(), m_Scene.GetEndFrame()) );
 			GUILayout.EndVertical();
 
 			GUI.DragWindow();		

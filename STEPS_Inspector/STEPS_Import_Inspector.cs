@@ -636,7 +636,7 @@ namespace STEPS_Inspector
                     EditorGUILayout.BeginHorizontal();
 
                     string strFilePrefix = "File " + (i + 1);
-                    plsTrackingEvents[i] = EditorGUILayout.TextField(strFilePrefix, plsTrackingEvents[i].ToString());
+                    plsTrackingEvents[i] = EditorGUILayout.TextField(strFilePrefix, plsTrackingEvents[i]);
 
                     if (GUILayout.Button("...", GUILayout.Width(50)))
                     {
