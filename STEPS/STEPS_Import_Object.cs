@@ -314,7 +314,7 @@ namespace STEPS
 			GameObject charObject;
 			// Even ids get the man model and odd ids the woman model, so id 4 is a man and id 7 a
 			// woman; the choice stays stable across rebuilds.
-			bool isMale = ((id % 2 == 0) ? true : false);
+			bool isMale = (id % 2 == 0);
 
 			if (m_bAnimatedChars)
 			{
@@ -360,7 +360,7 @@ namespace STEPS
 		{
 			// Rebuilding only on a real change avoids destroying and recreating every figure when
 			// the same mode is set again.
-			bool bChanged = (bAnimatedChars == m_bAnimatedChars) ? false : true;
+			bool bChanged = (bAnimatedChars != m_bAnimatedChars);
 			m_bAnimatedChars = bAnimatedChars;
 
 			if (bChanged)
