@@ -459,7 +459,7 @@ namespace STEPS_Inspector
 
             for (int i = 0; i < iObjects; i++)
             {
-                int iID = br.ReadInt32();
+                br.ReadInt32();
 
                 br.ReadSingle();
                 br.ReadSingle();
